@@ -26,6 +26,7 @@ namespace Game.GlobalComponent
 
         private static bool wasInitialised;
 
+        [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.AfterSceneLoad)]
         public static void OnAfterFirstSceneLoad()
         {
             // Runs only once per session; a loaded StaticScene means the chain already started.
@@ -160,13 +161,18 @@ namespace Game.GlobalComponent
             instance.StartCoroutine(ShowPanelWhile(instance.
                 WaitForLoading(SceneManager.UnloadSceneAsync("ShopRoom"))
                 .Then(instance.WaitForLoading(sceneLoadingOperation))
-                .Then(() => { RunGameScene(); })
+                .Then(WaitForGameScene())
                 .Then(() =>
                 {
                     gameScene = SceneManager.GetSceneByName("Game");
                     SceneManager.SetActiveScene(gameScene);
                     instance.TemporaryCamera.SetActive(false);
                 })));
+        }
+
+        private static IEnumerator WaitForGameScene()
+        {
+            yield return RunGameScene();
         }
 
         /// <summary>

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Game.Enemy
+{
+    public class HumanoidNPC : MonoBehaviour
+    {
+    }
+}

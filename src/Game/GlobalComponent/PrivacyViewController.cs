@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Game.GlobalComponent
+{
+    public class PrivacyViewController : MonoBehaviour
+    {
+    }
+}

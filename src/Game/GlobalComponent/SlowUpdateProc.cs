@@ -1,0 +1,6 @@
+namespace Game.GlobalComponent
+{
+    public class SlowUpdateProc
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Game.GlobalComponent
+{
+    public class WaitingPanelController : MonoBehaviour
+    {
+        public GameObject PanelWaiting;
+    }
+}

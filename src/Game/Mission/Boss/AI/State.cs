@@ -1,0 +1,8 @@
+using XNode;
+
+namespace Game.Mission.Boss.AI
+{
+    public class State : Node
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Game.Weapons
+{
+    public class WeaponController : MonoBehaviour
+    {
+        public PersonalWeapon CurrentWeapon;
+    }
+}
