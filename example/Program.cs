@@ -41,6 +41,8 @@ for (int second = 0; second < 9; second++, Run(1))
 SceneManager.LoadSceneAsync("ShopRoom", LoadSceneMode.Additive);
 Run(0.25f);
 SceneController.RestartGame(new GameObject("Menu").AddComponent<MenuPanelManager>());
+Run(0.125f);
+Show("Restarting");
 Run(1);
 Show("Restarted");
 

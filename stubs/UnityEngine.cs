@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine), written from what src/ calls; not the engine. Every collider is a
-// sphere. StandInHost is the stand-in's own, not the engine's: RunFrame plays one frame of the engine's loop, and
-// Clear empties the world between tests.
+// Stand-in for the Unity engine (UnityEngine), written from what src/ calls; not the engine. Colliders are spheres.
+// StandInHost is the stand-in's own: RunFrame plays one frame of the engine's loop; Clear empties the world for tests.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -300,7 +299,7 @@ public struct Vector3
     public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
     public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
     public static float Angle(Vector3 from, Vector3 to) => MathF.Acos(Math.Clamp(Dot(from.normalized, to.normalized), -1, 1)) * 180 / MathF.PI;
-    public override string ToString() => $"({x}, {y}, {z})";
+    public override string ToString() => $"({x:G4}, {y:G4}, {z:G4})";
 }
 
 public struct Quaternion
