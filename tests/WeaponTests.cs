@@ -68,7 +68,7 @@ public class WeaponTests : World
         Run(2);
         Assert.Equal((false, 0, null), (flame.activeSelf, weapon.EnergyCurrent, weapon.FlameAttackCoroutine));
         Run(6);
-        Assert.Equal((100f - 2 * 2 * 190, 100f, 100f), (burning.Health, aside.Health, owner.Health));
+        Assert.Equal((100f - 2 * 2 * 20, 100f, 100f), (burning.Health, aside.Health, owner.Health));
         Assert.Single(Object.FindObjectsOfType<FireViewController>());
 
         weapon.EnergyCurrent = 10;

@@ -63,9 +63,7 @@ namespace Game.Weapons
                 IEnumerable<HitEntity> hitEnteties = GetAreaRecivers(muzzle, owner);
                 var context = new TriggerContext<HitEntity>(hitEnteties, (target, i) =>
                 {
-                    // Damage grows with the tick index i, so tick 0 deals nothing and tick 19
-                    // deals 19 times the damage.
-                    target.OnHit(DamageType.Explosion, owner, (damage) * i, target.transform.position, Vector3.zero);
+                    target.OnHit(DamageType.Explosion, owner, damage, target.transform.position, Vector3.zero);
                 });
                 // Each pulse schedules flameTicks (20) ticks every period (0.3 s), about 6 seconds
                 // of burning per target.
