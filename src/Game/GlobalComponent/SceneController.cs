@@ -79,10 +79,9 @@ namespace Game.GlobalComponent
         {
             yield return new WaitForSecondsRealtime(.5f);
 
-            SystemSettingsList performance = SystemSettingsList.PerformanceDetected;
             // The test scene runs only until PerformanceDetected is stored as true, so later
             // launches skip it.
-            if (!BaseProfile.ResolveValue<bool>(performance.ToString()))
+            if (!BaseProfile.ResolveValue<bool>(nameof(SystemSettingsList.PerformanceDetected)))
             {
                 // -- Start runnig short testing scene
                 RunPerfomanceTestScene();
